@@ -8,6 +8,11 @@ namespace TelreVik
     /// </summary>
     public class Edge
     {
+        /// <summary>
+        /// Indexes Vertex.getEdges(): the edges along x, y and z.
+        /// </summary>
+        public enum Type { X, Y, Z };
+
         public Global.orient dir;
 
         private Vertex start;

@@ -4,7 +4,6 @@ using System.Linq;
 using Microsoft.Xna.Framework;
 using Microsoft.Xna.Framework.Audio;
 using Microsoft.Xna.Framework.Content;
-using Microsoft.Xna.Framework.GamerServices;
 using Microsoft.Xna.Framework.Graphics;
 using Microsoft.Xna.Framework.Input;
 using Microsoft.Xna.Framework.Media;
@@ -84,9 +83,7 @@ namespace TelreVik
         {
             // Initialize camera and vertex declarations.
             Global.camera = new Camera();
-            vertexDeclaration = new VertexDeclaration(graphics.GraphicsDevice, VertexPositionColorTexture.VertexElements);
-            graphics.GraphicsDevice.VertexDeclaration = vertexDeclaration;
-            graphics.GraphicsDevice.RenderState.PointSize = 3;
+            vertexDeclaration = VertexPositionColorTexture.VertexDeclaration;
 
             // Initialize the effect that draws vertices with red-cyan glasses.
             stereoEffect = new StereoEffect(graphics.GraphicsDevice);
@@ -97,14 +94,14 @@ namespace TelreVik
             // Initialize the SpriteBatch
             spriteBatch = new SpriteBatch(GraphicsDevice);
             // An empty Begin/End pair made once at start-up, before any drawing.
-            spriteBatch.Begin(SpriteBlendMode.AlphaBlend);
+            spriteBatch.Begin(SpriteSortMode.Deferred, BlendState.AlphaBlend);
             spriteBatch.End();
 
             // Set initial focus of the game - on the world
             Global.focus = Global.context.world;
 
             // Initial parameters set for the camera
-            Global.basicEffect = new BasicEffect(graphics.GraphicsDevice, null);
+            Global.basicEffect = new BasicEffect(graphics.GraphicsDevice);
             Global.basicEffect.EnableDefaultLighting();
             Global.basicEffect.World = Matrix.Identity;
             Global.basicEffect.View = Matrix.CreateLookAt(new Vector3(0.0f, 0.0f, 5.0f),
@@ -354,10 +351,9 @@ namespace TelreVik
         {
             if (Global.showTitleScreen)
             {
-                Global.basicEffect.Begin();
                 foreach (EffectPass pass in Global.basicEffect.CurrentTechnique.Passes)
                 {
-                    pass.Begin();
+                    pass.Apply();
                     // Clear the current buffer.
                     graphics.GraphicsDevice.Clear(Color.LightGray);
                     // Render the title screen and instructions
@@ -386,28 +382,23 @@ namespace TelreVik
                         gameOverAlpha -= 2;
                     }
                     spriteBatch.End();
-                    pass.End();
                 }
-                Global.basicEffect.End();
             }
             else if (Global.showTutorialScreen)
             {
                 // Setting the counters to -1 hides every overlay on non-title screens; BeginLevel
                 // later sets congrats and game over back to 0.
                 creditsAlpha = congratsAlpha = gameOverAlpha = ALPHA_DISABLE;
-                Global.basicEffect.Begin();
                 foreach (EffectPass pass in Global.basicEffect.CurrentTechnique.Passes)
                 {
-                    pass.Begin();
+                    pass.Apply();
                     // Clear the current buffer.
                     graphics.GraphicsDevice.Clear(Color.LightGray);
                     // Render the tutorial page
                     spriteBatch.Begin();
                     spriteBatch.Draw(tutorialQuad.Texture, tutorialQuad.PlacementRectangle, Color.White);
                     spriteBatch.End();
-                    pass.End();
                 }
-                Global.basicEffect.End();
             }
             else
             {
@@ -462,7 +453,7 @@ namespace TelreVik
             Global.currentLevel = new Level();
 
             // Load the desired level from the level file and assign private values within.
-            Global.twilight.grid = levelLoader.LoadLevelFromFile(Global.LEVEL_FILE_PATH + "\\" + Global.orderedLevelList[num]);
+            Global.twilight.grid = levelLoader.LoadLevelFromFile(System.IO.Path.Combine(Global.LEVEL_FILE_PATH, Global.orderedLevelList[num]));
 
             // Copy the start and end indices from our loaded level container into our C# level container
             Global.currentLevel.StartVertex  = levelLoader.PlayerStartVertex;

@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using Microsoft.Xna.Framework.Storage;
 using Microsoft.Xna.Framework.Graphics;
 using Microsoft.Xna.Framework;
 
@@ -34,10 +33,10 @@ namespace TelreVik
         public static Vector4 ANAGLYPH_CYAN_MASK = new Vector4(0f, 1.0f, 1.0f, 1.0f);
 
         /// <summary>
-        /// TitleLocation is the game's install folder under XNA storage.
+        /// The level files lie in Content/Levels under the program's install folder.
         /// </summary>
-        public static string LEVEL_FILE_PATH = StorageContainer.TitleLocation + "\\Content\\Levels";
-        public static string LEVEL_ORDER_FILE = LEVEL_FILE_PATH + "\\LevelOrder.xml";
+        public static string LEVEL_FILE_PATH = System.IO.Path.Combine(AppContext.BaseDirectory, "Content", "Levels");
+        public static string LEVEL_ORDER_FILE = System.IO.Path.Combine(LEVEL_FILE_PATH, "LevelOrder.xml");
 
         public const float PLAYER_MOVE_SPEED = 0.0125f;
         public const int PLAYER_NUM_STEPS = 50;

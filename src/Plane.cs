@@ -8,6 +8,11 @@ namespace TelreVik
     /// </summary>
     public class Plane
     {
+        /// <summary>
+        /// Indexes Vertex.getPlanes(): back is xy, left is xz and bottom is yz.
+        /// </summary>
+        public enum Type { Back, Left, Bottom };
+
         public Global.orient dir;
         private Vertex start;
         public Vertex Start { get { return start; } set { start = value; } }
