@@ -26,6 +26,11 @@ namespace TelreVik.Tests
             return pixels.Count(test);
         }
 
+        private static double MeanX(Color[] pixels, Func<Color, bool> test)
+        {
+            return Enumerable.Range(0, pixels.Length).Where(i => test(pixels[i])).Average(i => i % 1024);
+        }
+
         [Fact]
         public void EachEyeDrawsAnEdgeInItsOwnColoursApartUnlessTheEyesMeet()
         {
@@ -33,8 +38,13 @@ namespace TelreVik.Tests
             {
                 Global.twilight.grid.get(0, 0, 0).setActive(Global.orient.x, true);
                 Color[] pixels = h.DrawFrame();
-                Assert.True(Count(pixels, c => c.R == 128 && c.G == 169 && c.B == 169) > 20);
-                Assert.True(Count(pixels, c => c.R == 169 && c.G == 128 && c.B == 128) > 20);
+                Func<Color, bool> red = c => c.R == 128 && c.G == 169 && c.B == 169;
+                Func<Color, bool> cyan = c => c.R == 169 && c.G == 128 && c.B == 128;
+                Assert.True(Count(pixels, red) > 20);
+                Assert.True(Count(pixels, cyan) > 20);
+                // The edge lies beyond the point the eyes look at, so the left eye's (red) image
+                // is left of the right eye's.
+                Assert.True(MeanX(pixels, red) < MeanX(pixels, cyan) - 2);
                 // The player's mark, in both eyes.
                 Assert.True(Count(pixels, c => c.R == 0 && c.G == 0) > 0);
 
