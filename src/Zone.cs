@@ -45,7 +45,7 @@ namespace TelreVik
             Global.placementGrid.CentreOffset = grid.CentreOffset;
             copyShape(shape, Global.placementGrid, Vector3.Zero, true);
 
-            // A shape kept from an earlier placement may not fit where the last one went.
+            // The vertex kept from the last placement may leave too little room for this shape.
             int[] size = grid.getSize();
             Global.placementGridVertex = new Vector3(Math.Min(Global.placementGridVertex.X, size[0] - 1 - absSize[0]),
                                                      Math.Min(Global.placementGridVertex.Y, size[1] - 1 - absSize[1]),
