@@ -197,8 +197,9 @@ namespace TelreVik
         {
             blocks = block_in;
             // Planes shared with a neighbouring cube are set as well, which changes the
-            // neighbour's blocking through those shared faces.
-            foreach (Plane p in getPlanes())
+            // neighbour's blocking through those shared faces. A cube at the last index on an
+            // axis has no planes to set.
+            foreach (Plane p in getPlanes() ?? new Plane[0])
                 p.setObstacle(block_in);
         }
 

@@ -125,9 +125,11 @@ namespace TelreVik
                 return;
             }
 
+            stream.Close();
+
             // The file is opened a second time here by path. The stream opened above is used only
             // to check that the file exists, and it is not read.
-            XmlTextReader reader = new XmlTextReader(Global.LEVEL_ORDER_FILE);
+            using XmlTextReader reader = new XmlTextReader(Global.LEVEL_ORDER_FILE);
             // With no resolver, the reader does not fetch external entities or DTDs named in the
             // file.
             reader.XmlResolver = null;
@@ -174,18 +176,20 @@ namespace TelreVik
                 return null;
             }
 
-            XmlTextReader reader = new XmlTextReader(filename);
+            stream.Close();
+
+            using XmlTextReader reader = new XmlTextReader(filename);
             reader.XmlResolver = null;
 
-            // -1 means "not read yet". The Grid is built only after all seven properties have been
-            // set.
+            // -1, or NaN for the offsets, which may be -1, means "not read yet". The Grid is built
+            // only after all seven properties have been set.
             int x = -1;
             int y = -1;
             int z = -1;
 
-            float xoff = -1;
-            float yoff = -1;
-            float zoff = -1;
+            float xoff = float.NaN;
+            float yoff = float.NaN;
+            float zoff = float.NaN;
             float scale = -1;
 
             gridList = new List<Grid>();
@@ -195,7 +199,7 @@ namespace TelreVik
                 // The check runs at the top of each Read, so the grid is created one node after
                 // the last property is read. The property elements must come before any element
                 // that uses ret, or ret is still null there.
-                if (ret == null && x != -1 && y != -1 && z != -1 && xoff != -1 && yoff != -1 && zoff != -1 && scale != -1)
+                if (ret == null && x != -1 && y != -1 && z != -1 && !float.IsNaN(xoff) && !float.IsNaN(yoff) && !float.IsNaN(zoff) && scale != -1)
                 {
                     // Only the x size is stored globally. For example, a 6x6x6 level sets
                     // Global.size to 6.
@@ -209,17 +213,17 @@ namespace TelreVik
 
                 //Properties section
                 if (reader.NodeType == XmlNodeType.Element && reader.Name == "xsize")
-                    x = reader.ReadElementContentAsInt();
+                    x = XmlConvert.ToInt32(reader.ReadString());
                 else if (reader.NodeType == XmlNodeType.Element && reader.Name == "ysize")
-                    y = reader.ReadElementContentAsInt();
+                    y = XmlConvert.ToInt32(reader.ReadString());
                 else if (reader.NodeType == XmlNodeType.Element && reader.Name == "zsize")
-                    z = reader.ReadElementContentAsInt();
+                    z = XmlConvert.ToInt32(reader.ReadString());
                 else if (reader.NodeType == XmlNodeType.Element && reader.Name == "xoff")
-                    xoff = reader.ReadElementContentAsInt();
+                    xoff = XmlConvert.ToSingle(reader.ReadString());
                 else if (reader.NodeType == XmlNodeType.Element && reader.Name == "yoff")
-                    yoff = reader.ReadElementContentAsInt();
+                    yoff = XmlConvert.ToSingle(reader.ReadString());
                 else if (reader.NodeType == XmlNodeType.Element && reader.Name == "zoff")
-                    zoff = reader.ReadElementContentAsInt();
+                    zoff = XmlConvert.ToSingle(reader.ReadString());
 
                 //Vertex section
                 else if (reader.NodeType == XmlNodeType.Element && reader.Name == "player_start")
@@ -265,7 +269,7 @@ namespace TelreVik
                     }
                 }
                 else if (reader.NodeType == XmlNodeType.Element && reader.Name == "scale")
-                    scale = reader.ReadElementContentAsInt();
+                    scale = XmlConvert.ToSingle(reader.ReadString());
                 else if (reader.NodeType == XmlNodeType.Element && reader.Name == "existingshape")
                 {
                     int ix = -1;

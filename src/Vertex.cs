@@ -208,7 +208,7 @@ namespace TelreVik
             {
                 cube.setActive(b_in);
 
-                Plane[] planes = cube.getPlanes();
+                Plane[] planes = cube.getPlanes() ?? new Plane[0];
                 foreach (Plane p in planes)
                 {
                     p.getStart().setActive(p.dir, b_in);
@@ -216,11 +216,12 @@ namespace TelreVik
             }
             else if ((int)orient < 3)
             {
-                // The active list is kept in step with the element's own flag after the change.
+                // The active list is kept in step with the element's own flag after the change,
+                // and holds each element once however many shapes share it.
                 edges[(int)orient].setActive(b_in);
-                if (edges[(int)orient].getActive())
+                if (edges[(int)orient].getActive() && !this.activeEdges.Contains(edges[(int)orient]))
                     this.activeEdges.Add(edges[(int)orient]);
-                else
+                else if (!edges[(int)orient].getActive())
                     this.activeEdges.Remove(edges[(int)orient]);
             }
             else
@@ -231,9 +232,9 @@ namespace TelreVik
                 {
                     e.Start.setActive(e.dir, b_in);
                 }
-                if (planes[(int)orient - 3].getActive())
+                if (planes[(int)orient - 3].getActive() && !this.activePlanes.Contains(planes[(int)orient - 3]))
                     this.activePlanes.Add(planes[(int)orient - 3]);
-                else
+                else if (!planes[(int)orient - 3].getActive())
                     this.activePlanes.Remove(planes[(int)orient - 3]);
             }
         }
@@ -249,10 +250,9 @@ namespace TelreVik
         }
 
         /// <summary>
-        /// The parameters are passed by value, so the caller's lists and cube do not receive these
-        /// results.
+        /// Hands the caller the active edges, the active planes and the cube if it is active.
         /// </summary>
-        public void getActive(List<Edge> e, List<Plane> p, Cube c)
+        public void getActive(out List<Edge> e, out List<Plane> p, out Cube c)
         {
             e = getActiveEdges();
             p = getActivePlanes();
@@ -363,8 +363,8 @@ namespace TelreVik
                 {
                     // Reading the next edge's end can hit null at the grid's edge; the catch turns
                     // that into "not removable".
-                    if (this.edges[(int)e.dir].getEnd().getEdges()[(int)e.dir] != null
-                  && (!this.edges[(int)e.dir].getActive() && !this.edges[(int)e.dir].getEnd().getEdges()[(int)e.dir].getActive()))
+                    if (this.edges[(int)e.dir].getEnd().edges[(int)e.dir] != null
+                  && (!this.edges[(int)e.dir].getActive() && !this.edges[(int)e.dir].getEnd().edges[(int)e.dir].getActive()))
 
                         choices[0] = true;
 
@@ -382,8 +382,9 @@ namespace TelreVik
                 choices[0] = true;
             }
 
-            //check obstacle
-            if (!this.edges[(int)e.dir].isObstacle() || !this.edges[(int)e.dir].getEnd().getEdges()[(int)e.dir].isObstacle())
+            //check obstacle; with no next edge past the grid, only this edge can block
+            Vertex end = this.edges[(int)e.dir].getEnd();
+            if (!this.edges[(int)e.dir].isObstacle() || end == null || end.edges[(int)e.dir] == null || !end.edges[(int)e.dir].isObstacle())
             {
                 choices[1] = true;
             }
@@ -420,15 +421,15 @@ namespace TelreVik
                         testh[i] = 0;
                 }
             }
-            Vertex[] testvertices = new Vertex[4];
-            testvertices[0] = this;
+            // A test vertex outside the grid stands in as this one, so it is skipped as check(Cube)
+            // skips them.
+            Vertex[] testvertices = new Vertex[] { this, this, this, this };
             if (grid.exists(x + testh[0], y + testh[1], z + testh[2]))
                 testvertices[1] = grid.get(x + testh[0], y + testh[1], z + testh[2]);
             if (grid.exists(x + testvs[0], y + testvs[1], z + testvs[2]))
                 testvertices[2] = grid.get(x + testvs[0], y + testvs[1], z + testvs[2]);
             if (grid.exists(x + oDir[0], y + oDir[1], z + oDir[2]))
                 testvertices[3] = grid.get(x + oDir[0], y + oDir[1], z + oDir[2]);
-            // A test vertex left null, because it is outside the grid, throws here.
             if (!planes[(int)p.dir - 3].getActive() && !testvertices[1].planes[(int)p.dir - 3].getActive() && !testvertices[2].planes[(int)p.dir - 3].getActive() && !testvertices[3].planes[(int)p.dir - 3].getActive())
                 choices[0] = true;
 
@@ -440,7 +441,8 @@ namespace TelreVik
         }
 
         /// <summary>
-        /// Looks at the up-to-eight vertices at offsets 0 or 1, skipping those outside the grid.
+        /// Looks at the up-to-eight vertices at offsets 0 or 1, skipping those outside the grid
+        /// or without a cube.
         /// </summary>
         public bool[] check(Cube c)
         {
@@ -453,7 +455,7 @@ namespace TelreVik
                 for (int j = 0; j < 2; j++)
                     for (int k = 0; k < 2; k++)
                     {
-                        if (grid.exists(x + i, y + j, z + k))
+                        if (grid.exists(x + i, y + j, z + k) && grid.get(x + i, y + j, z + k).getCube() != null)
                         {
                             Vertex testv = grid.get(x + i, y + j, z + k);
                             choices[0] &= ((!testv.getCube().getActive()));

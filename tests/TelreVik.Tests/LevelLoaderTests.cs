@@ -55,6 +55,7 @@ namespace TelreVik.Tests
             LevelLoader loader = new LevelLoader();
             Grid grid = loader.LoadLevelFromFile(Level(
                 "<existingshape x=\"0\" y=\"0\" z=\"0\" orient=\"x,xz\" />\n<obstacle x=\"1\" y=\"1\" z=\"1\" orient=\"xyz\" />\n"
+                + "<existingshape x=\"3\" y=\"3\" z=\"3\" orient=\"xyz\" />\n<obstacle x=\"3\" y=\"0\" z=\"0\" orient=\"xyz\" />\n"
                 + "<playershape>\n<v x=\"0\" y=\"0\" z=\"0\" orient=\"xy\" />\n<v x=\"1\" y=\"0\" z=\"0\" orient=\"z\" />\n</playershape>\n"
                 + "<playershape>\n<v x=\"0\" y=\"0\" z=\"0\" orient=\"xyz\" />\n</playershape>"));
             Assert.Equal(new Vector3(1, 0, 0), loader.PlayerFinishVertex);
@@ -64,6 +65,9 @@ namespace TelreVik.Tests
             Assert.False(grid.get(0, 0, 0).getPlanes()[0].getActive());
             Assert.True(grid.get(1, 1, 1).getCube().isObstacle());
             Assert.True(grid.get(2, 1, 1).getPlanes()[2].isObstacle());
+            // Cubes at the last index have no planes in the grid, and are still set.
+            Assert.True(grid.get(3, 3, 3).getCube().getActive());
+            Assert.True(grid.get(3, 0, 0).getCube().isObstacle());
             Assert.Equal(2, loader.GridList.Count);
             Assert.Equal(new[] { 2, 1, 1 }, loader.GridList[0].getAbsSize());
             Assert.True(loader.GridList[1].get(0, 0, 0).getCube().getActive());
