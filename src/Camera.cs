@@ -27,19 +27,19 @@ namespace TelreVik
         public float FarPlane
         {
             get { return farPlane; }
-            // Calling InitCamera resets the aspect ratio, near plane and far plane to their
-            // defaults. Each of these setters therefore overwrites the value it has just stored.
-            set { farPlane = value; InitCamera(); }
+            // Each of these setters rebuilds only the projection; InitCamera would put the
+            // value, the angle and the position back to their defaults.
+            set { farPlane = value; projection = Matrix.CreatePerspectiveFieldOfView(MathHelper.ToRadians(45), aspectRatio, nearPlane, farPlane); }
         }
         public float NearPlane
         { 
             get { return nearPlane; }
-            set { nearPlane = value; InitCamera(); }
+            set { nearPlane = value; projection = Matrix.CreatePerspectiveFieldOfView(MathHelper.ToRadians(45), aspectRatio, nearPlane, farPlane); }
         }
         public float AspectRatio
         { 
             get { return aspectRatio; }
-            set { aspectRatio = value; InitCamera(); }
+            set { aspectRatio = value; projection = Matrix.CreatePerspectiveFieldOfView(MathHelper.ToRadians(45), aspectRatio, nearPlane, farPlane); }
         }
         public Vector3 Lookat
         {

@@ -29,8 +29,8 @@ namespace TelreVik
         private buttonMap d_down = new buttonMap(Keys.Down, Buttons.DPadDown);
         private buttonMap d_left = new buttonMap(Keys.Left, Buttons.DPadLeft);
         private buttonMap d_right = new buttonMap(Keys.Right, Buttons.DPadRight);
-        private buttonMap y_up = new buttonMap(Keys.PageDown, Buttons.Y);
-        private buttonMap y_down = new buttonMap(Keys.PageUp, Buttons.A);
+        private buttonMap y_up = new buttonMap(Keys.PageUp, Buttons.Y);
+        private buttonMap y_down = new buttonMap(Keys.PageDown, Buttons.A);
         private buttonMap enter = new buttonMap(Keys.Enter, Buttons.B);
         private buttonMap reset = new buttonMap(Keys.Back, Buttons.X);
         private buttonMap increase = new buttonMap(Keys.OemComma, Buttons.LeftShoulder);
@@ -100,9 +100,8 @@ namespace TelreVik
 
         public void handleAlways(KeyboardState ks, GamePadState gps)
         {
-            // Because it checks held rather than pressed, the full-screen toggle repeats on every
-            // frame while both keys stay down.
-            if (lCtrl.isHeld(ks, gps) && btnF.isHeld(ks, gps))
+            // F is checked as pressed, so holding both keys toggles full screen once.
+            if (lCtrl.isHeld(ks, gps) && btnF.isPressed(ks, gps))
             {
                 graphics.ToggleFullScreen();
             }

@@ -107,7 +107,7 @@ namespace TelreVik
             Global.basicEffect.View = Matrix.CreateLookAt(new Vector3(0.0f, 0.0f, 5.0f),
                                                           Vector3.Zero, Vector3.Up);
             Global.basicEffect.Projection = Matrix.CreatePerspectiveFieldOfView(MathHelper.PiOver4,
-                                                (float)(graphics.GraphicsDevice.Viewport.Width / graphics.GraphicsDevice.Viewport.Height),
+                                                (float)graphics.GraphicsDevice.Viewport.Width / graphics.GraphicsDevice.Viewport.Height,
                                                 1.0f, 500);
             Global.basicEffect.TextureEnabled = true;
 
@@ -547,13 +547,15 @@ namespace TelreVik
             // five seconds in leaves 300 - 125 = 175 seconds.
             Global.numSecondsLeft = 300 - (timerOffset.Minutes * 60 + timerOffset.Seconds);
 
-            // see if the timer expired; if so, go back to the title screen
-            if (Global.numSecondsLeft == 0)
+            // see if the timer expired since the last check, even with a second passed over; if
+            // so, go back to the title screen
+            if (Global.numSecondsLeft <= 0 && Global.previousSecondsLeft > 0)
             {
                 Global.showTitleScreen = true;
                 gameOverAlpha = GAMEOVER_ALPHA_MAX;
                 currentLevelNum = 0;
             }
+            Global.previousSecondsLeft = Global.numSecondsLeft;
         }
     }
 }

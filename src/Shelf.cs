@@ -77,6 +77,7 @@ namespace TelreVik
                 return;
             shapes.Add(g);
             levelShapes.Add(g);
+            purturbed = true;
             // Scale is divided by the number of cells along the first axis, e.g. scale 2 and 5
             // vertices give 0.5, so every shape spans the same width; a single-vertex grid keeps
             // scale 1 to avoid dividing by zero.
@@ -122,6 +123,7 @@ namespace TelreVik
             shapes.AddRange(levelShapes);
             scales.AddRange(levelScales);
             purturbed = true;
+            RecalculateWheel();
             Global.twilight.reset();
         }
 

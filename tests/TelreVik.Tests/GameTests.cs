@@ -45,8 +45,8 @@ namespace TelreVik.Tests
             {
                 h.StartPlaying();
                 Vertex start = Global.player.CurrentVertex;
-                // No y edge at the start: PageDown is refused.
-                h.Tap(Keys.PageDown);
+                // No y edge at the start: PageUp is refused.
+                h.Tap(Keys.PageUp);
                 Assert.Equal(0, Global.player.Y);
                 // Left of the start is outside the zone.
                 h.Tap(Keys.Left);
@@ -59,9 +59,9 @@ namespace TelreVik.Tests
                 Assert.Equal(start.GetWorldCoords() + new Vector3(2, 0, 0), Global.player.WorldPosition);
                 // Up the wall at x = 3, along y.
                 h.Press(49, Keys.Right);
-                h.Press(40, Keys.PageDown);
+                h.Press(40, Keys.PageUp);
                 Assert.Equal(41, Global.player.Y);
-                h.Press(10, Keys.PageUp);
+                h.Press(10, Keys.PageDown);
                 Assert.Equal(30, Global.player.Y);
             }
         }
@@ -122,7 +122,7 @@ namespace TelreVik.Tests
             {
                 h.StartPlaying();
                 h.Press(149, Keys.Right);
-                h.Press(49, Keys.PageDown);
+                h.Press(49, Keys.PageUp);
                 Assert.Equal(1, h.Field<int>("currentLevelNum"));
                 Assert.Equal(new Vector3(5, 0, 0), Global.currentLevel.FinishVertex);
 
@@ -179,17 +179,22 @@ namespace TelreVik.Tests
                 Assert.Equal(0f, Global.camera.AngleAroundY);
                 Assert.Equal(before.Length(), Global.camera.Position.Length(), 3);
                 Assert.NotEqual(before, Global.camera.Position);
+                // A new aspect ratio is kept and leaves the orbit where it is.
+                Vector3 orbited = Global.camera.Position;
+                Global.camera.AspectRatio = 1.6f;
+                Assert.Equal(1.6f, Global.camera.AspectRatio);
+                Assert.Equal(orbited, Global.camera.Position);
             }
         }
 
         [Fact]
-        public void LeftCtrlFTogglesFullScreen()
+        public void LeftCtrlFTogglesFullScreenOnceWhileHeld()
         {
             using (Harness h = new Harness())
             {
                 GraphicsDeviceManager graphics = h.Field<GraphicsDeviceManager>("graphics");
                 bool before = graphics.IsFullScreen;
-                h.Tap(Keys.LeftControl, Keys.F);
+                h.Press(2, Keys.LeftControl, Keys.F);
                 Assert.NotEqual(before, graphics.IsFullScreen);
             }
         }

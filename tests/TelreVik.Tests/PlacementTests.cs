@@ -48,7 +48,7 @@ namespace TelreVik.Tests
                 Assert.True(Vector3.Distance(Global.twilight.grid.get(4, 0, 0).GetWorldCoords(), Global.placementGrid.get(0, 0, 0).GetWorldCoords()) < 0.0001f);
                 h.Tap(Keys.Left);
                 h.Tap(Keys.Left);
-                h.Tap(Keys.PageUp);
+                h.Tap(Keys.PageDown);
                 Assert.Equal(new Vector3(2, 0, 0), Global.placementGridVertex);
 
                 h.Tap(Keys.Enter);
@@ -80,6 +80,7 @@ namespace TelreVik.Tests
 
                 Global.shelf.reset();
                 Assert.Equal(2, Global.shelf.NumGrids);
+                Assert.Equal(180f, Global.shelf.WheelAlphaInDegrees);
                 Assert.False(Global.twilight.grid.get(2, 0, 0).getPlanes()[1].getActive());
                 Assert.False(Global.twilight.grid.get(3, 0, 0).getEdges()[2].getActive());
                 Assert.False(Global.twilight.grid.isOccupied(Global.twilight.grid.get(2, 0, 0)));
